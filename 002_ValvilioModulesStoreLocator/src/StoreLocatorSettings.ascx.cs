@@ -1,0 +1,105 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using DotNetNuke.Entities.Modules;
+using DotNetNuke.Services.Exceptions;
+using System.IO;
+
+using DotNetNuke.Common;
+
+namespace Valvilio.Modules.StoreLocator
+{
+    public class StoreLocatorSettings : ModuleSettingsBase
+    {
+        public const string Defaultkey = "";
+        public const int DefaultZoom = 8;
+        public const double DefaultLatitude = 0.0;
+        public const double DefaultLongitude = 0.0;
+
+        protected HtmlGenericControl dvStoreLocatorSettings;
+        protected UserControl lblApiKey;
+        protected TextBox txtApiKey;
+        protected UserControl lblLatitude;
+        protected TextBox txtLatitude;
+        protected UserControl lblLongitude;
+        protected TextBox txtLongitude;
+        protected UserControl lblZoom;
+        protected DropDownList ddlZoom;
+        protected UserControl lblGeolocation;
+        protected CheckBox chkGeolocation;
+
+        String portalPinPath = "GalroVik/";
+
+        String masterPinPath = "~/DesktopModules/GalroVik/Images/";
+
+        public override void LoadSettings()
+        {
+            try
+            {
+                if (!IsPostBack)
+                {
+                    txtApiKey.Text = Convert.ToString(TabModuleSettings["ApiKey"] ?? "");
+
+                    txtLatitude.Text = Convert.ToString(TabModuleSettings["Latitude"] ?? 0.0);
+
+                    txtLongitude.Text = Convert.ToString(TabModuleSettings["Longitude"] ?? 0.0);
+
+                    ddlZoom.SelectedValue = Convert.ToString(TabModuleSettings["Zoom"] ?? 8);
+
+                    // Stored inverted: "False" or a missing value shows as checked. UpdateSettings
+                    // writes the negation back, so the two stay consistent.
+                    chkGeolocation.Checked = Convert.ToBoolean(TabModuleSettings["Geolocation"]) == false;
+                }
+
+            }
+            catch (Exception exc)
+            {
+                Exceptions.ProcessModuleLoadException(this, exc);
+            }
+        }
+
+        public override void UpdateSettings()
+        {
+            try
+            {
+                var modules = new ModuleController();
+                modules.UpdateTabModuleSetting(TabModuleId, "ApiKey", txtApiKey.Text);
+                modules.UpdateTabModuleSetting(TabModuleId, "Latitude", txtLatitude.Text);
+                modules.UpdateTabModuleSetting(TabModuleId, "Longitude", txtLongitude.Text);
+                modules.UpdateTabModuleSetting(TabModuleId, "Zoom", ddlZoom.SelectedValue);
+                // Written as the negation of the checkbox to match the inverted read in
+                // LoadSettings.
+                modules.UpdateTabModuleSetting(TabModuleId, "Geolocation", (!chkGeolocation.Checked).ToString());
+
+                if (!Directory.Exists(Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath)))
+                {
+                    Directory.CreateDirectory(Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath));
+                }
+
+                // The default pin images are copied from the module folder into the portal only
+                // when they are missing, so pins already there are kept.
+                if (!File.Exists(Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Elite.png")))
+                {
+                    String orginalpath = Server.MapPath(masterPinPath + "Elite.png");
+                    String orginalpath1 = Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Elite.png");
+                    File.Copy(orginalpath, orginalpath1);
+                }
+
+                if (!File.Exists(Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Premier.png")))
+                {
+                    String orginalpath = Server.MapPath(masterPinPath + "Premier.png");
+                    String orginalpath1 = Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Premier.png");
+                    File.Copy(orginalpath, orginalpath1);
+                }
+            }
+            catch (Exception exc)
+            {
+                Exceptions.ProcessModuleLoadException(this, exc);
+            }
+        }
+    }
+}
