@@ -42,6 +42,11 @@ namespace Valvilio.Modules.Common
         /// Next module must use 16777233? No: double the last, 16777216; the long base allows
         /// sixty-three usable bits.
         /// </summary>
-        BusinessDirectory = 8388608
+        BusinessDirectory = 8388608,
+        /// <summary>
+        /// Not a module: asks that a licence key match the request's host as the key says.
+        /// Kept at bit 62, far above the modules' bits.
+        /// </summary>
+        NeedsHost = 4611686018427387904
     }
 }
