@@ -30,11 +30,11 @@ namespace Valvilio.Modules.Tests
                 writer.Write("example.com");
             }
             byte[] signature;
-            using (var rsa = new RSACryptoServiceProvider(2048))
+            using (var rsa = new RSACryptoServiceProvider(1024))
             {
                 signature = rsa.SignData(record.ToArray(), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             }
-            Assert.Equal(256, signature.Length);
+            Assert.Equal(128, signature.Length);
             record.Write(signature, 0, signature.Length);
             string key = Convert.ToBase64String(record.ToArray());
 

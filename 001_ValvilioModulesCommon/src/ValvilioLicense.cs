@@ -9,12 +9,13 @@ namespace Valvilio.Modules.Common
     /// <summary>
     /// The modules that a set of licence keys grants for one host. A key is the Base64 text of a
     /// record (modules granted, how the host must match, host name) followed by its RSA signature;
-    /// only the public key is held here, so keys are checked but never made.
+    /// only the public key is held here, so keys are checked but never made. A 1024-bit key keeps
+    /// a key within the 256 characters that the licence key table holds.
     /// </summary>
     public class ValvilioLicense
     {
-        private const string PublicModulus = "8fPvW2vk3BrbpA7GUnsYxeUXGeAIR2gFOovA37LRSw/5CPGpjjkkjzs63Es5bkaWqclxmb5LMxgKsWxIgUr+je/ii+YNy4sayz96mHqT3btZiGAYySmfoSgZQ2Na+Mimh5vJ6G3YJUKy5munTb1HTnr43HsjeECNVeb+Xqr6BTyUo9FI2PRi7UxYFJlbgHqX78fXyaKqm7FGvqPLZG9J38dyOhgn4Cwe2lfyuwBkS7r7Ucb/dMsrQJdyJuJMXQkys9MDrm7SvJhO2Q2J2yQfEeVtNt3wLQq0VdAhJ1C2xtF4u5rw9YXAljBqV0J1KStFo0lUgt01lPWpUDhBxsOTXw==";
-        private const int SignatureLength = 256;
+        private const string PublicModulus = "vi1a2c5ZeYBzC2C+J5cBG9/fLnN4L9vf5TwEtUOeHJVH5boUv77OhuH7jxYuG0drpVeF/UNtCg1IPlOKlcVMhBP3tdIX2EKpxR11wfD+my7+CyN6Vc2znwqCMg1MK1IK0MbHQ6nB/uQ0+E+3vynFdWrqb7WlPb0T/p9DZw7k490=";
+        private const int SignatureLength = 128;
 
         private readonly ValvilioModuleFlags _modules;
 

@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.ApplicationBlocks.Data (not served by NuGet): the SqlHelper calls the
-// module makes. A stored procedure gets the values given as positional parameters, in order,
-// null as DBNull.
+// module makes. A stored procedure is run as "EXEC name @p0, @p1, ..." with the values given, in
+// order, null as DBNull.
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -63,8 +63,9 @@ namespace Microsoft.ApplicationBlocks.Data
 
         private static SqlCommand CreateCommand(string connectionString, string spName, object[] parameterValues)
         {
-            return CreateCommand(connectionString, CommandType.StoredProcedure, spName,
-                parameterValues.Select(value => new SqlParameter { Value = value ?? System.DBNull.Value }));
+            string arguments = string.Join(", ", parameterValues.Select((value, i) => "@p" + i));
+            return CreateCommand(connectionString, CommandType.Text, "EXEC " + spName + " " + arguments,
+                parameterValues.Select((value, i) => new SqlParameter("@p" + i, value ?? System.DBNull.Value)));
         }
 
         private static SqlCommand CreateCommand(string connectionString, CommandType commandType, string commandText, IEnumerable<SqlParameter> parameters)
