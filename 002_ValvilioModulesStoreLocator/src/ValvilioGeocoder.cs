@@ -13,7 +13,7 @@ namespace Valvilio.Modules.StoreLocator
     /// </summary>
     public sealed class ValvilioGeocoder : IDisposable
     {
-        private const string geocodeUrl = "https://maps.googleapis.com/maps/api/geocode/json";
+        private static readonly string geocodeUrl = System.Configuration.ConfigurationManager.AppSettings["GeocodeUrl"] ?? "https://maps.googleapis.com/maps/api/geocode/json";
         private const EventLogController.EventLogType geocodeFailedLogType = (EventLogController.EventLogType)38;
         private readonly WebClient client = new WebClient();
         private readonly EventLogController log = new EventLogController();
