@@ -68,6 +68,14 @@ CONF
   for port in 14330 8091 9000 8080; do wait_port $port; done
 }
 
+# The Debian packages the site and the tests run on, installed when missing.
+packages="mono-runtime mono-devel libmono-system-data-linq4.0-cil mono-fastcgi-server4 nginx"
+if ! dpkg -s $packages >/dev/null 2>&1; then
+  sudo=$([ "$(id -u)" = 0 ] || echo sudo)
+  $sudo apt-get update
+  DEBIAN_FRONTEND=noninteractive $sudo apt-get install -y --no-install-recommends $packages
+fi
+
 dotnet build all.slnx -nologo -v quiet
 
 case "${1:-}" in

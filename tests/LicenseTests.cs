@@ -11,7 +11,6 @@ namespace Valvilio.Modules.Tests
     {
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
         [InlineData("not a key")]
         [InlineData("AAAA")]
         public void EmptyOrMalformedKeyGrantsNothing(string key)

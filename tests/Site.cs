@@ -93,7 +93,7 @@ namespace Valvilio.Modules.Tests
 
         private string Name(string key, int from = 0)
         {
-            Match name = new Regex("(?<![\\w$])(?:\\w+\\$)*" + Regex.Escape(key) + "(?![\\w$])").Match(Html, Math.Max(from, 0));
+            Match name = new Regex("(?<![\\w$])(?:\\w+\\$)*" + Regex.Escape(key) + "(?![\\w$])").Match(Html, from);
             return name.Success ? name.Value : null;
         }
 

@@ -54,10 +54,9 @@ namespace Valvilio.Modules.Tests
             Assert.Contains("latitude: 41.5,", html);
             Assert.Contains("longitude: -87.25,", html);
             Assert.Contains("geolocation: false,", html);
-            foreach (string action in new[] { "ManageRetailer\">Manage Retailers", "ManageProducts\">Manage Products", "AddLicense\">Add License" })
-            {
-                Assert.Contains("ctl=" + action.Replace("\">", "&mid=1\">"), html);
-            }
+            Assert.Contains("ctl=ManageRetailer&mid=1\">Manage Retailers</a>", html);
+            Assert.Contains("ctl=ManageProducts&mid=1\">Manage Products</a>", html);
+            Assert.Contains("ctl=AddLicense&mid=1\">Add License</a>", html);
         }
 
         [Fact]

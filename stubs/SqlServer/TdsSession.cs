@@ -38,8 +38,9 @@ sealed class TdsSession(TcpClient client, Database database)
                     Send(0x04);
                 }
             }
-            catch (IOException)
+            catch (Exception e)
             {
+                if (e is not IOException) Console.Error.WriteLine(e.Message);
             }
         }
     }
