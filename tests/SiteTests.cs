@@ -185,10 +185,16 @@ namespace Valvilio.Modules.Tests
             Assert.Equal(new[] { near }, filtered.Select(m => (int)m["marker"]["ID"]));
         }
 
+        private static void SetInstallDate(DateTime date)
+        {
+            DataLayerTests.Sql("UPDATE sys.tables SET create_date = @date WHERE name = @name",
+                new SqlParameter("@date", date), new SqlParameter("@name", "Valvilio_Retailer"));
+        }
+
         [Fact]
         public void EndedTrialHidesTheMapAndSaysSo()
         {
-            DataLayerTests.Sql("UPDATE sys.tables SET create_date = @date WHERE name = 'Valvilio_Retailer'", new SqlParameter("@date", DateTime.Now.AddDays(-31)));
+            SetInstallDate(DateTime.Now.AddDays(-31));
             try
             {
                 string html = Site.Open().Html;
@@ -198,7 +204,7 @@ namespace Valvilio.Modules.Tests
             }
             finally
             {
-                DataLayerTests.Sql("UPDATE sys.tables SET create_date = @date WHERE name = 'Valvilio_Retailer'", new SqlParameter("@date", DateTime.Now));
+                SetInstallDate(DateTime.Now);
             }
         }
 
