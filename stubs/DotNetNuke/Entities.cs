@@ -235,7 +235,6 @@ namespace DotNetNuke.Entities.Modules.Actions
 
     public class ModuleAction
     {
-        public int ID { get; set; }
         public string Title { get; set; }
         public string Url { get; set; }
     }
@@ -246,7 +245,7 @@ namespace DotNetNuke.Entities.Modules.Actions
         public ModuleAction Add(int id, string title, string cmdName, string cmdArg, string icon, string url,
                                 bool useActionEvent, Security.SecurityAccessLevel secure, bool visible, bool newWindow)
         {
-            var action = new ModuleAction { ID = id, Title = title, Url = url };
+            var action = new ModuleAction { Title = title, Url = url };
             Add(action);
             return action;
         }
