@@ -109,16 +109,17 @@ namespace DotNetNuke.Entities.Modules
     public class ModuleInstanceContext
     {
         private readonly ModuleInfo _configuration;
+        private Hashtable _settings;
 
         public ModuleInstanceContext(ModuleInfo configuration)
         {
             _configuration = configuration;
         }
 
-        /// <summary>The settings saved for this tab module.</summary>
+        /// <summary>The settings saved for this tab module, read once for this context.</summary>
         public Hashtable Settings
         {
-            get { return new ModuleController().GetTabModuleSettings(_configuration.TabModuleID); }
+            get { return _settings ?? (_settings = new ModuleController().GetTabModuleSettings(_configuration.TabModuleID)); }
         }
     }
 
@@ -130,13 +131,14 @@ namespace DotNetNuke.Entities.Modules
     public class PortalModuleBase : UserControl
     {
         private int _nextActionId;
+        private ModuleInstanceContext _moduleContext;
 
         /// <summary>Given by the host page before the control is added to it.</summary>
         public ModuleInfo ModuleConfiguration { get; set; }
 
         public ModuleInstanceContext ModuleContext
         {
-            get { return new ModuleInstanceContext(ModuleConfiguration); }
+            get { return _moduleContext ?? (_moduleContext = new ModuleInstanceContext(ModuleConfiguration)); }
         }
 
         public int PortalId { get { return ModuleConfiguration.PortalID; } }
