@@ -75,7 +75,7 @@ sealed class Database
                 var arguments = exec.Groups[2].Value.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
                     .Select(argument => Regex.Match(argument, @"^(?:(@\w+)\s*=\s*)?(@\w+)$"))
                     .Select(argument => argument.Success
-                        ? (argument.Groups[1].Value, parameters.FirstOrDefault(p => String.Equals(p.Name, argument.Groups[2].Value, StringComparison.OrdinalIgnoreCase)).Value)
+                        ? (argument.Groups[1].Value, ValueOf(parameters, argument.Groups[2].Value))
                         : throw new SqlError(102, "EXEC takes only parameters as arguments here."));
                 return ExecuteProcedure(exec.Groups[1].Value, arguments.ToList(), out affected);
             }
@@ -105,9 +105,15 @@ sealed class Database
             var bound = declared.Select((parameter, i) => (parameter,
                 i < arguments.Count && arguments[i].Name == ""
                     ? arguments[i].Value
-                    : arguments.Where(a => String.Equals(a.Name, parameter, StringComparison.OrdinalIgnoreCase)).Select(a => a.Value).FirstOrDefault()));
+                    : ValueOf(arguments, parameter)));
             return Run((string)procedure[1], bound.ToList(), out affected);
         }
+    }
+
+    /// <summary>The value of the parameter or argument of that name (names ignore case), or null.</summary>
+    private static object ValueOf(IEnumerable<(string Name, object Value)> values, string name)
+    {
+        return values.FirstOrDefault(v => String.Equals(v.Name, name, StringComparison.OrdinalIgnoreCase)).Value;
     }
 
     private List<Result> Run(string sql, IEnumerable<(string Name, object Value)> parameters, out int affected)
