@@ -235,6 +235,17 @@ namespace Valvilio.Modules.Tests
             Assert.Equal("Ontario", retailer.State);
             Assert.Equal("CA", retailer.Country);
             Assert.Equal(43.6532, retailer.Latitude, 4);
+
+            page = Site.Open("ManageRetailer").PostBack("lnkEdit", "Toronto Store");
+            Assert.Null(page.Field("ddlState"));
+            Assert.Equal("Ontario", page.Field("txtState"));
+            page = page.PostBack("btnAddRetailer");
+            Assert.Equal("Ontario", StoreLocatorController.GetRetailerByID(retailer.ID).State);
+
+            page = page.PostBack("btnShowAddScreen");
+            Assert.Equal("0", page.Field("ddlState"));
+            page.PostBack("btnAddRetailer", fields: new Dictionary<string, string> { ["txtRetailerName"] = "Chicago Store", ["txtCity"] = "Chicago", ["ddlState"] = "IL" });
+            Assert.Equal("IL", StoreLocatorController.ListRetailers(PortalId).Single(r => r.StoreName == "Chicago Store").State);
         }
 
         [Fact]

@@ -207,18 +207,20 @@ namespace Valvilio.Modules.StoreLocator
             txtAddress1.Text = _RetailerInfo.Address1;
             txtAddress2.Text = _RetailerInfo.Address2;
             txtCity.Text = _RetailerInfo.City;
-            ddlState.ClearSelection();
             // FindByValue is used so that a stored state or country missing from the list leaves
             // nothing selected instead of throwing.
-            if (ddlState.Items.FindByValue(_RetailerInfo.State.ToString())!=null)
-            {
-                ddlState.Items.FindByValue(_RetailerInfo.State.ToString()).Selected=true;
-            }
             ddlCountry.ClearSelection();
             if (ddlCountry.Items.FindByValue(_RetailerInfo.Country.ToString()) != null)
             {
                 ddlCountry.Items.FindByValue(_RetailerInfo.Country.ToString()).Selected = true;
             }
+            BindState();
+            ddlState.ClearSelection();
+            if (ddlState.Items.FindByValue(_RetailerInfo.State.ToString())!=null)
+            {
+                ddlState.Items.FindByValue(_RetailerInfo.State.ToString()).Selected=true;
+            }
+            txtState.Text = _RetailerInfo.State;
             txtZip.Text = _RetailerInfo.Zip;
             txtIDNumber.Text = _RetailerInfo.IDNumber;
             txtEmail.Text = _RetailerInfo.Email;
@@ -426,6 +428,8 @@ namespace Valvilio.Modules.StoreLocator
             ddlCountry.ClearSelection();
             // Setting "US" throws if the country list has no such value.
             ddlCountry.SelectedValue = "US";
+            BindState();
+            txtState.Text = string.Empty;
             ddlStoreType.ClearSelection();
             txtZip.Text = string.Empty;
             txtIDNumber.Text = string.Empty;
