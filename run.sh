@@ -73,7 +73,7 @@ packages="mono-runtime mono-devel libmono-system-data-linq4.0-cil mono-fastcgi-s
 if ! dpkg -s $packages >/dev/null 2>&1; then
   sudo=$([ "$(id -u)" = 0 ] || echo sudo)
   $sudo apt-get update
-  DEBIAN_FRONTEND=noninteractive $sudo apt-get install -y --no-install-recommends $packages
+  $sudo env DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends $packages
 fi
 
 dotnet build all.slnx -nologo -v quiet

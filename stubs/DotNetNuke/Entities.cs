@@ -175,9 +175,10 @@ namespace DotNetNuke.Entities.Modules
 
     public class ModuleSettingsBase : PortalModuleBase
     {
+        /// <summary>The tab module's settings: the same, read once, as Settings.</summary>
         public Hashtable TabModuleSettings
         {
-            get { return new ModuleController().GetTabModuleSettings(TabModuleId); }
+            get { return Settings; }
         }
 
         /// <summary>Called by the host when the settings control loads.</summary>
