@@ -72,6 +72,9 @@ namespace Valvilio.Modules.Tests
             Assert.Contains("geolocation: true,", Site.Open().Html);
             Assert.True(File.Exists(Path.Combine(Site.Folder, "Portals/0/GalroVik/Elite.png")));
             Assert.True(File.Exists(Path.Combine(Site.Folder, "Portals/0/GalroVik/Premier.png")));
+
+            Site.Open("Settings").PostBack("Update", fields: new Dictionary<string, string> { ["txtLatitude"] = "" });
+            Assert.Contains("latitude: 0,", Site.Open().Html);
         }
 
         [Fact]
@@ -96,6 +99,10 @@ namespace Valvilio.Modules.Tests
 
             page = page.PostBack("lnkDelete", "Desk Lamp");
             Assert.DoesNotContain("Desk Lamp", page.Html);
+
+            page = page.PostBack("btnShowAddScreen").PostBack("btnAddProduct", fields: new Dictionary<string, string> { ["txtProductName"] = "Priceless Lamp" });
+            Assert.DoesNotContain("Saved Successfully", page.Html);
+            Assert.DoesNotContain("<td>Priceless Lamp</td>", Site.Open("ManageProducts").Html);
         }
 
         [Fact]
@@ -121,6 +128,13 @@ namespace Valvilio.Modules.Tests
             Assert.Equal(new[] { "Retail Widget" }, StoreLocatorController.ListProducts(retailer.ID, PortalId).Select(p => p.ProductName));
             Assert.Equal("http://127.0.0.1:8080/Portals/0/GalroVik/Images/logo.png", retailer.Photo);
             Assert.Equal(logo, File.ReadAllBytes(Path.Combine(Site.Folder, "Portals/0/GalroVik/Images/logo.png")));
+
+            AddRetailer("Bare Store", 1, 1);
+            Site cancelled = Site.Open("ManageRetailer").PostBack("lnkEdit", "Mountain Store").PostBack("btnCancel").PostBack("btnShowAddScreen");
+            Assert.Null(cancelled.Field(widget));
+            Assert.DoesNotContain("logo.png", cancelled.Html);
+            cancelled = cancelled.PostBack("btnCancel").PostBack("lnkEdit", "Mountain Store").PostBack("btnCancel").PostBack("lnkEdit", "Bare Store");
+            Assert.Null(cancelled.Field(widget));
 
             page = page.PostBack("lnkEdit", "Mountain Store");
             Assert.Equal("1600 Amphitheatre Pkwy", page.Field("txtAddress1"));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Web;
 using DotNetNuke.Entities.Portals;
@@ -20,7 +21,8 @@ namespace Valvilio.Modules.StoreLocator
         {
             var portalId = PortalSettings.Current.PortalId;
             // These defaults cover the whole globe, but TryParse overwrites them with 0 whenever a
-            // bound is missing or invalid.
+            // bound is missing or invalid. The map sends the bounds as script numbers, so they are
+            // read in the invariant culture.
             var n = 90d;
             var w = 180d;
             var s = -90d;
@@ -32,13 +34,13 @@ namespace Valvilio.Modules.StoreLocator
             var featureIds = fts.Select(f => f.id_).ToList();
             var anyFeatures = featureIds.Any();
 
-            double.TryParse(context.Request["n"], out n);
+            double.TryParse(context.Request["n"], NumberStyles.Float, CultureInfo.InvariantCulture, out n);
             // The e parameter is read into w and the w parameter into e. ListStores then takes
             // them back in swapped positions, so the provider receives the request's e and w in
             // their proper places.
-            double.TryParse(context.Request["e"], out w);
-            double.TryParse(context.Request["s"], out s);
-            double.TryParse(context.Request["w"], out e);
+            double.TryParse(context.Request["e"], NumberStyles.Float, CultureInfo.InvariantCulture, out w);
+            double.TryParse(context.Request["s"], NumberStyles.Float, CultureInfo.InvariantCulture, out s);
+            double.TryParse(context.Request["w"], NumberStyles.Float, CultureInfo.InvariantCulture, out e);
 
             // Rows are grouped by location so each marker lists every retailer at that spot. When
             // a filter is set, a marker is kept only if one of its rows has a requested product.

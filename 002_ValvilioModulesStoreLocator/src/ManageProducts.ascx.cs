@@ -84,6 +84,12 @@ namespace Valvilio.Modules.StoreLocator
 
         protected void btnAddProduct_Click(object sender, EventArgs e)
         {
+            // The price validators are checked here as well as in the browser, so a blank or
+            // non-numeric price shows their marks instead of reaching Convert.ToDecimal.
+            if (!Page.IsValid)
+            {
+                return;
+            }
             int sortOrder = 0;
             // A blank or non-numeric value falls back to 0 instead of throwing.
             int.TryParse(txtSortOrder.Text, out sortOrder);

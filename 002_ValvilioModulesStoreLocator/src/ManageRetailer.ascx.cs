@@ -102,10 +102,11 @@ namespace Valvilio.Modules.StoreLocator
             srInfo.Address2 = txtAddress2.Text;
             srInfo.City = txtCity.Text;
             // The state comes from the dropdown only for "US", because BindState shows the
-            // dropdown for that country and the free-text box for every other one.
+            // dropdown for that country and the free-text box for every other one. The "0"
+            // placeholder is stored as no state.
             if (ddlCountry.SelectedValue == "US")
             {
-                srInfo.State = ddlState.SelectedItem.Value;
+                srInfo.State = ddlState.SelectedValue == "0" ? string.Empty : ddlState.SelectedItem.Value;
             }
             else
             {
@@ -234,6 +235,7 @@ namespace Valvilio.Modules.StoreLocator
             }
             txtNotes.Text = _RetailerInfo.Notes;
             ImgLogo.ImageUrl = _RetailerInfo.Photo;
+            cblProducts.ClearSelection();
             // Only products still present in the checklist are ticked; links to products no longer
             // listed are skipped.
             foreach (SLProductsInfo productsInfo in StoreLocatorController.ListProducts(_RetailerInfo.ID, PortalId))
@@ -438,6 +440,8 @@ namespace Valvilio.Modules.StoreLocator
             txtPhone.Text = string.Empty;
             txtFax.Text = string.Empty;
             txtNotes.Text = string.Empty;
+            cblProducts.ClearSelection();
+            ImgLogo.ImageUrl = string.Empty;
         }
 
 

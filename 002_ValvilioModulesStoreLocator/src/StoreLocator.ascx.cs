@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Web;
 using System.Web.Security;
@@ -37,7 +38,8 @@ namespace Valvilio.Modules.StoreLocator
         {
             get
             {
-                // Defaults used when the setting was never saved: zoom 8 and a centre of 0,0.
+                // Defaults used when the setting was never saved: zoom 8 and a centre of 0,0 (also
+                // for a coordinate left empty or not a number).
                 return Convert.ToInt32(Settings["Zoom"] ?? 8);
             }
         }
@@ -45,14 +47,16 @@ namespace Valvilio.Modules.StoreLocator
         {
             get
             {
-                return Convert.ToDouble(Settings["Latitude"] ?? 0d);
+                double latitude;
+                return double.TryParse(Convert.ToString(Settings["Latitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) ? latitude : 0d;
             }
         }
         protected double Longitude
         {
             get
             {
-                return Convert.ToDouble(Settings["Longitude"] ?? 0d);
+                double longitude;
+                return double.TryParse(Convert.ToString(Settings["Longitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) ? longitude : 0d;
             }
         }
         protected bool Geolocation

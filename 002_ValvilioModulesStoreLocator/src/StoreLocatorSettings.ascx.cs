@@ -8,6 +8,7 @@ using System.Web.UI.WebControls.WebParts;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Services.Exceptions;
 using System.IO;
+using System.Globalization;
 
 using DotNetNuke.Common;
 
@@ -44,9 +45,11 @@ namespace Valvilio.Modules.StoreLocator
                 {
                     txtApiKey.Text = Convert.ToString(TabModuleSettings["ApiKey"] ?? "");
 
-                    txtLatitude.Text = Convert.ToString(TabModuleSettings["Latitude"] ?? 0.0);
+                    // Coordinates are stored in the invariant culture and shown in the editor's.
+                    double latitude, longitude;
+                    txtLatitude.Text = double.TryParse(Convert.ToString(TabModuleSettings["Latitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) ? latitude.ToString() : Convert.ToString(TabModuleSettings["Latitude"] ?? 0.0);
 
-                    txtLongitude.Text = Convert.ToString(TabModuleSettings["Longitude"] ?? 0.0);
+                    txtLongitude.Text = double.TryParse(Convert.ToString(TabModuleSettings["Longitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) ? longitude.ToString() : Convert.ToString(TabModuleSettings["Longitude"] ?? 0.0);
 
                     ddlZoom.SelectedValue = Convert.ToString(TabModuleSettings["Zoom"] ?? 8);
 
@@ -68,8 +71,9 @@ namespace Valvilio.Modules.StoreLocator
             {
                 var modules = new ModuleController();
                 modules.UpdateTabModuleSetting(TabModuleId, "ApiKey", txtApiKey.Text);
-                modules.UpdateTabModuleSetting(TabModuleId, "Latitude", txtLatitude.Text);
-                modules.UpdateTabModuleSetting(TabModuleId, "Longitude", txtLongitude.Text);
+                double latitude, longitude;
+                modules.UpdateTabModuleSetting(TabModuleId, "Latitude", double.TryParse(txtLatitude.Text, out latitude) ? latitude.ToString(CultureInfo.InvariantCulture) : txtLatitude.Text);
+                modules.UpdateTabModuleSetting(TabModuleId, "Longitude", double.TryParse(txtLongitude.Text, out longitude) ? longitude.ToString(CultureInfo.InvariantCulture) : txtLongitude.Text);
                 modules.UpdateTabModuleSetting(TabModuleId, "Zoom", ddlZoom.SelectedValue);
                 // Written as the negation of the checkbox to match the inverted read in
                 // LoadSettings.
