@@ -24,13 +24,13 @@ wait_port() {
 start_site() {
   local run=$1 site=$1/site
   mkdir -p "$site/bin" "$site/DesktopModules/GalroVik" "$site/controls" "$site/Portals/0" "$site/App_Data" "$run/nginx"
-  cp 002_ValvilioModulesStoreLocator/bin/Debug/net48/*.dll "$site/bin/"
-  tar -C 002_ValvilioModulesStoreLocator/src --exclude='*.cs' -cf - . | tar -C "$site/DesktopModules/GalroVik" -xf -
+  cp Valvilio.Modules.StoreLocator/bin/Debug/net48/*.dll "$site/bin/"
+  tar -C Valvilio.Modules.StoreLocator --exclude='*.cs' --exclude='*.csproj' --exclude=bin --exclude=obj -cf - . | tar -C "$site/DesktopModules/GalroVik" -xf -
   cp stubs/DotNetNuke/controls/*.ascx "$site/controls/"
   cp example/* "$site/"
 
   dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 "$run/site.db" \
-    002_ValvilioModulesStoreLocator/src/01.00.00.SqlDataProvider dbo. "" &
+    Valvilio.Modules.StoreLocator/01.00.00.SqlDataProvider dbo. "" &
   pids+=($!)
   dotnet stubs/GoogleMaps/bin/Debug/net10.0/GoogleMaps.dll --urls http://127.0.0.1:8091 >"$run/googlemaps.log" &
   pids+=($!)
