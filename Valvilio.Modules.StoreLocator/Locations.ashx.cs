@@ -24,9 +24,9 @@ namespace Valvilio.Modules.StoreLocator
             // bound is missing or invalid. The map sends the bounds as script numbers, so they are
             // read in the invariant culture.
             var n = 90d;
-            var w = 180d;
+            var e = 180d;
             var s = -90d;
-            var e = -180d;
+            var w = -180d;
 
             // "features" must be a JSON array of {id_, name_}. An empty array means no filter is
             // applied. If the parameter is missing, the result is null and Select throws.
@@ -35,16 +35,13 @@ namespace Valvilio.Modules.StoreLocator
             var anyFeatures = featureIds.Any();
 
             double.TryParse(context.Request["n"], NumberStyles.Float, CultureInfo.InvariantCulture, out n);
-            // The e parameter is read into w and the w parameter into e. ListStores then takes
-            // them back in swapped positions, so the provider receives the request's e and w in
-            // their proper places.
-            double.TryParse(context.Request["e"], NumberStyles.Float, CultureInfo.InvariantCulture, out w);
+            double.TryParse(context.Request["e"], NumberStyles.Float, CultureInfo.InvariantCulture, out e);
             double.TryParse(context.Request["s"], NumberStyles.Float, CultureInfo.InvariantCulture, out s);
-            double.TryParse(context.Request["w"], NumberStyles.Float, CultureInfo.InvariantCulture, out e);
+            double.TryParse(context.Request["w"], NumberStyles.Float, CultureInfo.InvariantCulture, out w);
 
             // Rows are grouped by location so each marker lists every retailer at that spot. When
             // a filter is set, a marker is kept only if one of its rows has a requested product.
-            var marks = from store in ListStores(n, w, s, e, portalId).Select(store => new {store, loc=(ILocation)store})
+            var marks = from store in ListStores(n, e, s, w, portalId).Select(store => new {store, loc=(ILocation)store})
                         group store.store by store.loc
                         into g
                         where !anyFeatures || g.Any(f => featureIds.Contains(f.ProductID))
