@@ -189,12 +189,12 @@ namespace Valvilio.Modules.StoreLocator
             GridViewRow row = (GridViewRow)((LinkButton)sender).NamingContainer;
             if (grdRetailers.DataKeys[row.RowIndex].Value != null)
             {
-                int ReatilerID = 0;
+                int retailerId = 0;
                 // A key that does not parse leaves the ID at 0, which makes the next save an
                 // insert.
-                int.TryParse(grdRetailers.DataKeys[row.RowIndex].Value.ToString(), out ReatilerID);
-                RetailerId = ReatilerID;
-                BindRetailerEdit(ReatilerID);
+                int.TryParse(grdRetailers.DataKeys[row.RowIndex].Value.ToString(), out retailerId);
+                RetailerId = retailerId;
+                BindRetailerEdit(retailerId);
                 lblMessage.Visible = false;
                 mvMain.SetActiveView(viewAddRetailer);
             }
@@ -249,7 +249,6 @@ namespace Valvilio.Modules.StoreLocator
         }
         protected void grdRetailers_RowDeleting(object sender, GridViewDeleteEventArgs e)
         {
-            GridViewRow row = grdRetailers.Rows[e.RowIndex];
             StoreLocatorController.DeleteRetailer(Convert.ToInt32(grdRetailers.DataKeys[e.RowIndex].Value));
             bindgrdRetailers();
         }
@@ -389,9 +388,9 @@ namespace Valvilio.Modules.StoreLocator
                     Directory.CreateDirectory(Server.MapPath(folderPath));
                 }
 
-                string relPath = Server.MapPath(filePath);
+                string diskPath = Server.MapPath(filePath);
 
-                FileUpload1.PostedFile.SaveAs(relPath);
+                FileUpload1.PostedFile.SaveAs(diskPath);
             }
         }
         private bool IsAllowedUploadExtension()
