@@ -21,13 +21,13 @@ namespace Valvilio.Modules.StoreLocator
 {
     public class StoreLocator : ValvilioModuleBase, IActionable
     {
-        #region Optional Interfaces
+        #region Settings
         protected string ApiKey
         {
             get
             {
                 // A missing key gives an empty string rather than null.
-                if (Settings["ApiKey"] == null) return "";
+                if (Settings["ApiKey"] == null) return StoreLocatorSettings.Defaultkey;
                 else
                 {
                     return Settings["ApiKey"].ToString();
@@ -40,7 +40,7 @@ namespace Valvilio.Modules.StoreLocator
             {
                 // Defaults used when the setting was never saved: zoom 8 and a centre of 0,0 (also
                 // for a coordinate left empty or not a number).
-                return Convert.ToInt32(Settings["Zoom"] ?? 8);
+                return Convert.ToInt32(Settings["Zoom"] ?? StoreLocatorSettings.DefaultZoom);
             }
         }
         protected double Latitude
@@ -48,7 +48,7 @@ namespace Valvilio.Modules.StoreLocator
             get
             {
                 double latitude;
-                return double.TryParse(Convert.ToString(Settings["Latitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) ? latitude : 0d;
+                return double.TryParse(Convert.ToString(Settings["Latitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) ? latitude : StoreLocatorSettings.DefaultLatitude;
             }
         }
         protected double Longitude
@@ -56,7 +56,7 @@ namespace Valvilio.Modules.StoreLocator
             get
             {
                 double longitude;
-                return double.TryParse(Convert.ToString(Settings["Longitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) ? longitude : 0d;
+                return double.TryParse(Convert.ToString(Settings["Longitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) ? longitude : StoreLocatorSettings.DefaultLongitude;
             }
         }
         protected bool Geolocation
@@ -70,7 +70,7 @@ namespace Valvilio.Modules.StoreLocator
         }
         #endregion
 
-        #region ModuleFlagsregion
+        #region ModuleFlags
         protected override ValvilioModuleFlags ModuleFlags
         {
           get { return ValvilioModuleFlags.NeedsHost | base.ModuleFlags; }
@@ -101,19 +101,19 @@ namespace Valvilio.Modules.StoreLocator
 
             UseLicense();
 
-            Control contr = Page.FindControl("ClientResourcesFormBottom");
-            if (null != contr)
+            Control formBottom = Page.FindControl("ClientResourcesFormBottom");
+            if (null != formBottom)
             {
-                foreach (var control in contr.Controls)
+                foreach (var control in formBottom.Controls)
                 {
                     if (control is Literal)
                     {
-                        Literal contrl = (Literal)control;
+                        Literal literal = (Literal)control;
                         // Literals in the bottom script area that load maps.google.com are emptied
                         // so the script is not rendered by another source as well.
-                        if (contrl.Text.Contains("maps.google.com"))
+                        if (literal.Text.Contains("maps.google.com"))
                         {
-                            contrl.Text = string.Empty;
+                            literal.Text = string.Empty;
                         }
                     }
                 }

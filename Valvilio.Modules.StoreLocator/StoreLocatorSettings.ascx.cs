@@ -43,15 +43,15 @@ namespace Valvilio.Modules.StoreLocator
             {
                 if (!IsPostBack)
                 {
-                    txtApiKey.Text = Convert.ToString(TabModuleSettings["ApiKey"] ?? "");
+                    txtApiKey.Text = Convert.ToString(TabModuleSettings["ApiKey"] ?? Defaultkey);
 
                     // Coordinates are stored in the invariant culture and shown in the editor's.
                     double latitude, longitude;
-                    txtLatitude.Text = double.TryParse(Convert.ToString(TabModuleSettings["Latitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) ? latitude.ToString() : Convert.ToString(TabModuleSettings["Latitude"] ?? 0.0);
+                    txtLatitude.Text = double.TryParse(Convert.ToString(TabModuleSettings["Latitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out latitude) ? latitude.ToString() : Convert.ToString(TabModuleSettings["Latitude"] ?? DefaultLatitude);
 
-                    txtLongitude.Text = double.TryParse(Convert.ToString(TabModuleSettings["Longitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) ? longitude.ToString() : Convert.ToString(TabModuleSettings["Longitude"] ?? 0.0);
+                    txtLongitude.Text = double.TryParse(Convert.ToString(TabModuleSettings["Longitude"]), NumberStyles.Float, CultureInfo.InvariantCulture, out longitude) ? longitude.ToString() : Convert.ToString(TabModuleSettings["Longitude"] ?? DefaultLongitude);
 
-                    ddlZoom.SelectedValue = Convert.ToString(TabModuleSettings["Zoom"] ?? 8);
+                    ddlZoom.SelectedValue = Convert.ToString(TabModuleSettings["Zoom"] ?? DefaultZoom);
 
                     // Stored inverted: "False" or a missing value shows as checked. UpdateSettings
                     // writes the negation back, so the two stay consistent.
@@ -88,16 +88,16 @@ namespace Valvilio.Modules.StoreLocator
                 // when they are missing, so pins already there are kept.
                 if (!File.Exists(Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Elite.png")))
                 {
-                    String orginalpath = Server.MapPath(masterPinPath + "Elite.png");
-                    String orginalpath1 = Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Elite.png");
-                    File.Copy(orginalpath, orginalpath1);
+                    String masterPinFile = Server.MapPath(masterPinPath + "Elite.png");
+                    String portalPinFile = Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Elite.png");
+                    File.Copy(masterPinFile, portalPinFile);
                 }
 
                 if (!File.Exists(Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Premier.png")))
                 {
-                    String orginalpath = Server.MapPath(masterPinPath + "Premier.png");
-                    String orginalpath1 = Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Premier.png");
-                    File.Copy(orginalpath, orginalpath1);
+                    String masterPinFile = Server.MapPath(masterPinPath + "Premier.png");
+                    String portalPinFile = Server.MapPath(this.PortalSettings.HomeDirectory + portalPinPath + "Premier.png");
+                    File.Copy(masterPinFile, portalPinFile);
                 }
             }
             catch (Exception exc)
