@@ -6,12 +6,6 @@ using DotNetNuke.Services.Log.EventLog;
 
 namespace Valvilio.Modules.StoreLocator
 {
-    using System;
-    using System.Security.Policy;
-
-    using DotNetNuke.Common;
-    using DotNetNuke.Services.Log.EventLog;
-
     public partial class ManageProducts : DotNetNuke.Entities.Modules.PortalModuleBase
     {
         #region Member variables
