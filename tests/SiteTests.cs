@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Valvilio.Modules.Tests
 {
-    /// <summary>Each job of the module, through the example site that run.sh starts.</summary>
+    /// <summary>Each screen and handler of the module, through the example site that run.sh starts.</summary>
     public class SiteTests
     {
         private const int PortalId = 0;
